@@ -236,9 +236,9 @@ public class GargoyleBehaviour : MonoBehaviour
 			return false;
 		}
 
-		// Rejects a door in the cell or at X-1, Y-1 or Y+1.
+		// Rejects a door at X-1, X+1, Y-1 or Y+1.
 		bool isTooNearDoor = Map.Get().At(cellPos.X - 1, cellPos.Y).IsDoor;
-		isTooNearDoor = isTooNearDoor || Map.Get().At(cellPos.X, cellPos.Y).IsDoor;
+		isTooNearDoor = isTooNearDoor || Map.Get().At(cellPos.X + 1, cellPos.Y).IsDoor;
 		isTooNearDoor = isTooNearDoor || Map.Get().At(cellPos.X, cellPos.Y - 1).IsDoor;
 		isTooNearDoor = isTooNearDoor || Map.Get().At(cellPos.X, cellPos.Y + 1).IsDoor;
 		if (isTooNearDoor) {

@@ -136,7 +136,7 @@ public class GhostSpawner : MonoBehaviour
 			if (spawn.IsVisible)
 				continue;
 
-			Vector3 vToPlayer = spawn.transform.position - vPlayerPos;
+			Vector3 vToPlayer = vPlayerPos - spawn.transform.position;
 
 			//filter (so that they won't spawn close to the player)
 			float fPlayerDistSq = vToPlayer.sqrMagnitude;
@@ -147,8 +147,9 @@ public class GhostSpawner : MonoBehaviour
 				vToPlayer.Normalize();
 				float fAngle = Vector3.Angle(vPlayerDir, vToPlayer);
 
-				// A point passes if it is within 100 degrees of the look direction, or within 0.75
-				// to 0.5 times the distance limits (1.5 to 6.75 units by default).
+				// A point passes if the way from it to the player is within 100 degrees of the look
+				// direction, so it lies behind, or if it is within 0.75 to 0.5 times the distance limits
+				// (1.5 to 6.75 units by default).
 				if ( fAngle < 100.0f 
 					 	|| 
 					 fPlayerDistSq <= MaxDistance*0.75f * MaxDistance*0.75f

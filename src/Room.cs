@@ -1,0 +1,6 @@
+/// <summary>
+/// A room's identity: cells of one room share the same instance.
+/// </summary>
+public class Room
+{
+}
