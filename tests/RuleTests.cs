@@ -83,6 +83,7 @@ public class RuleTests
 		Assert.True(player.IsInExitPath(new Point(8, 7)));
 
 		Assert.Equal("", Frames.Capture(delegate { player.ApplyAttack(0.9f); }));
+		Assert.Equal(0.1f, player.Health, 3);
 		Assert.Contains("dead", Frames.Capture(delegate { player.ApplyAttack(0.9f); }));
 	}
 

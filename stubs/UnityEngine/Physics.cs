@@ -63,7 +63,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -121,7 +120,6 @@ namespace UnityEngine
 				{
 					hitInfo.collider = c;
 					hitInfo.distance = near;
-					hitInfo.point = origin + direction * near;
 				}
 			}
 			return (object)hitInfo.collider != null;
