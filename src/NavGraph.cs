@@ -16,17 +16,17 @@ public class NavGraph : MonoBehaviour
 		{
 			for (int i=y; i<Map.Get().Width-1; i+=2)
 			{
-				Cell Center = Map.Get().At(i, j);
+				Cell NorthWest = Map.Get().At(i, j);
 				Cell NorthEast = Map.Get().At(i+1, j);
-				Cell South = Map.Get().At(i, j+1);
+				Cell SouthWest = Map.Get().At(i, j+1);
 				Cell SouthEast = Map.Get().At(i+1, j+1);
 
-				if (Center.IsClear())
-				if (!Center.Occupied || Center.IsCorridor())
+				if (NorthWest.IsClear())
+				if (!NorthWest.Occupied || NorthWest.IsCorridor())
 				if (NorthEast.IsClear())
 				if (!NorthEast.Occupied || NorthEast.IsCorridor())
-				if (South.IsClear())
-				if (!South.Occupied || South.IsCorridor())
+				if (SouthWest.IsClear())
+				if (!SouthWest.Occupied || SouthWest.IsCorridor())
 				if (SouthEast.IsClear())
 				if (!SouthEast.Occupied || SouthEast.IsCorridor())
 				{
@@ -38,7 +38,7 @@ public class NavGraph : MonoBehaviour
 					oNode.transform.parent = transform;
 					oNode.transform.localPosition = vPos;
 
-					if (Center.IsCorridor())
+					if (NorthWest.IsCorridor())
 					{
 						SpawnPositions.Add(oNode.transform);
 					}
