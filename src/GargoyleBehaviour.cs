@@ -58,11 +58,11 @@ public class GargoyleBehaviour : MonoBehaviour
 	{
 		Vector3 lookVector = Player.transform.position - transform.position;
 		// Squared distance, so the limits below are squared: 36 is 6 units, 225 is 15.
-		float lookVectorMagnitude = lookVector.sqrMagnitude;
+		float lookVectorSqrMagnitude = lookVector.sqrMagnitude;
 
 		if (!Discovered)
 		{
-			if (LocalProbe.IsVisible && lookVectorMagnitude <= 36.0f) {
+			if (LocalProbe.IsVisible && lookVectorSqrMagnitude <= 36.0f) {
 				if (!Discovered && Random.value < 0.3f) {
 					Player.GetComponent<SpookSounds>().PlaySilence();
 				}
@@ -73,7 +73,7 @@ public class GargoyleBehaviour : MonoBehaviour
 		else if (!ModelRenderer.isVisible)
 		{
 			// Unseen beyond 15 units, it returns to its start and must be rediscovered.
-			if (lookVectorMagnitude >= 225.0f) {
+			if (lookVectorSqrMagnitude >= 225.0f) {
 				ResetToInit();
 			} else {
 				if (CanMove && ChangePosition()) {
