@@ -99,7 +99,7 @@ public class Ghost : MonoBehaviour
 	{
 		Vector3 vToPlayer;
 		float fPlayerDistSq;
-		Vector3 vPlayer = GetPlayerPos(out vToPlayer, out fPlayerDistSq);
+		GetPlayerPos(out vToPlayer, out fPlayerDistSq);
 
 		LookAway(vToPlayer, MinDiscovered);
 
@@ -150,7 +150,7 @@ public class Ghost : MonoBehaviour
 	{
 		Vector3 vToPlayer;
 		float fPlayerDistSq;
-		Vector3 vPlayer = GetPlayerPos(out vToPlayer, out fPlayerDistSq);
+		GetPlayerPos(out vToPlayer, out fPlayerDistSq);
 
 		LookAway(vToPlayer, DiscoveredAwareness);
 
@@ -231,7 +231,7 @@ public class Ghost : MonoBehaviour
 	{
 		Vector3 vToPlayer;
 		float fPlayerDistSq;
-		Vector3 vPlayer = GetPlayerPos(out vToPlayer, out fPlayerDistSq);
+		GetPlayerPos(out vToPlayer, out fPlayerDistSq);
 
 		LookAway(vToPlayer, 1.0f);
 
@@ -451,7 +451,7 @@ public class Ghost : MonoBehaviour
 	{
 		Vector3 vToPlayer;
 		float fPlayerDistSq;
-		Vector3 vPlayer = GetPlayerPos(out vToPlayer, out fPlayerDistSq);
+		GetPlayerPos(out vToPlayer, out fPlayerDistSq);
 
 		LookAway(vToPlayer, 1.0f);
 
@@ -463,7 +463,7 @@ public class Ghost : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nothing shown calls this; it takes a method name such as one fired by an animation event.
+	/// AnimEvents.PerformAttack reaches this through SendMessageUpwards, fired by an animation event.
 	/// The hit lands only within 2 units on the ground plane.
 	/// </summary>
 	void DoAttack()

@@ -119,7 +119,7 @@ public class GhostSpawner : MonoBehaviour
 		PlayerGameController playerController = playerTransform.GetComponent<PlayerGameController>();
 
 		//player pos/orientation
-		Vector3 vPlayerPos = playerTransform.transform.position;
+		Vector3 vPlayerPos = playerTransform.position;
 		vPlayerPos.y = 0.0f;
 
 		Vector3 vPlayerDir = GameObject.FindWithTag(Tags.LookDirection).transform.forward;
